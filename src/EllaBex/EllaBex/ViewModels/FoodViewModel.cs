@@ -1,0 +1,11 @@
+using Xamarin.Forms;
+
+namespace EllaBex.ViewModels
+{
+    public class FoodViewModel : BaseViewModel
+    {
+        public FoodViewModel()
+        {
+        }
+    }
+}

@@ -1,0 +1,12 @@
+using Xamarin.Forms;
+
+namespace EllaBex.Views
+{
+    public partial class Testes : ContentView
+    {
+        public Testes()
+        {
+            InitializeComponent();
+        }
+    }
+}

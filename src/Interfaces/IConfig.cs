@@ -1,0 +1,7 @@
+namespace EllaBex
+{
+    public interface IConfig
+    {
+        string DiretorioDB { get; }
+    }
+}

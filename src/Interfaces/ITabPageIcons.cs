@@ -1,0 +1,8 @@
+namespace EllaBex.Interfaces
+{
+    public interface ITabPageIcons
+    {
+        string GetIcon();
+        string GetSelectedIcon();
+    }
+}
