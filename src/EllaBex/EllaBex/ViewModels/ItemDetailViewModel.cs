@@ -21,13 +21,14 @@ namespace EllaBex.ViewModels
 
             if(!string.IsNullOrWhiteSpace(Item?.Link))
             {
+                LinkNull = true;
                 if (Item.Link != "PageQRCode")
                 {
                     Link = Item.Link;
                 }
                 else
                 {
-                    Item.Link = "Clique aqui para gerar o QR Code";
+                    Link = "Clique aqui para gerar o QR Code";
                 }
             }
             else
