@@ -222,7 +222,6 @@ namespace Xamarin.Forms
         Color(string hex) { this.hex = hex; }
         public static readonly Color White = FromHex("#FFFFFF");
         public static Color FromHex(string hex) => new Color(hex.ToUpperInvariant());
-        public override string ToString() => hex;
     }
 
     public struct LayoutOptions
@@ -491,7 +490,7 @@ namespace Xamarin.Forms
         public bool IsBusy { get; set; }
         public IList<ToolbarItem> ToolbarItems { get; }
         public INavigation Navigation { get; }
-        public bool IsShown { get; private set; }
+        internal bool IsShown { get; private set; }
         internal virtual Page ShownChild => null;
         public override IEnumerable<Element> LogicalChildren => ToolbarItems;
 
@@ -559,7 +558,6 @@ namespace Xamarin.Forms
         public Color BarTextColor { get; set; }
         public Page RootPage => stack[0];
         public Page CurrentPage => stack.Last();
-        public IReadOnlyList<Page> Pages => stack;
         internal override Page ShownChild => CurrentPage;
         public override IEnumerable<Element> LogicalChildren => base.LogicalChildren.Concat(stack);
 

@@ -50,6 +50,8 @@ namespace EllaBex.Tests
                 Assert.True(telefone.Alertou("Confirmação! Olá Ana, tem certeza que deseja reservar Camiseta M?"));
                 Assert.False(kit.FindByName<Grid>("SelecaoCamiseta").IsVisible);
                 Assert.Contains(kit.Descendants().OfType<Label>(), l => l.Text == "Você escolheu a Camiseta M");
+                kit.Descendants().OfType<Button>().Single(b => b.Text == "Abrir Mapa").SendClicked();
+                Assert.Contains("[Map] Softcasa Indústria de Software: Rua Exemplo 100, Londrina - PR, Brazil", telefone.Saida);
 
                 corrida.PopAsync();
                 kit = AbrirKit(corrida);
