@@ -256,7 +256,7 @@ namespace Xamarin.Forms
         public void SendTapped(View sender)
         {
             Tapped?.Invoke(sender, EventArgs.Empty);
-            if (Command?.CanExecute(null) == true) Command.Execute(null);
+            Command.Run();
         }
     }
 
@@ -321,7 +321,7 @@ namespace Xamarin.Forms
         public void SendClicked()
         {
             Clicked?.Invoke(this, EventArgs.Empty);
-            if (Command?.CanExecute(null) == true) Command.Execute(null);
+            Command.Run();
         }
     }
 
@@ -449,7 +449,7 @@ namespace Xamarin.Forms
         public void SendRefreshing()
         {
             IsRefreshing = true;
-            if (RefreshCommand?.CanExecute(null) == true) RefreshCommand.Execute(null);
+            RefreshCommand.Run();
         }
     }
 
@@ -463,7 +463,7 @@ namespace Xamarin.Forms
         public void Activate()
         {
             Clicked?.Invoke(this, EventArgs.Empty);
-            if (Command?.CanExecute(null) == true) Command.Execute(null);
+            Command.Run();
         }
     }
 
@@ -631,6 +631,15 @@ namespace Xamarin.Forms
         public bool CanExecute(object parameter) => true;
         public void Execute(object parameter) => execute(parameter);
         public void ChangeCanExecute() => CanExecuteChanged?.Invoke(this, EventArgs.Empty);
+    }
+
+    static class CommandExtensions
+    {
+        // What a view does with its command when the finger acts on it.
+        internal static void Run(this ICommand command)
+        {
+            if (command?.CanExecute(null) == true) command.Execute(null);
+        }
     }
 
     public static class MessagingCenter
