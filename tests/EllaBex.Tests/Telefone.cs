@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading;
 using EllaBex;
 using EllaBex.Models;
@@ -18,7 +19,8 @@ namespace EllaBex.Tests
 {
     // Plays the phone for a test: starts App and shows its MainPage as the platform does, answers
     // its alerts with yes, keeps what it writes to standard output, and points its HTTP at the
-    // test's own copy of the race API (or at that copy's closed port).
+    // test's own copy of the race API (or at that copy's closed port), whose certificate it trusts
+    // while it runs.
     public sealed class Telefone : IDisposable
     {
         static Telefone()
@@ -39,6 +41,7 @@ namespace EllaBex.Tests
             using (var banco = new DataBaseSeltara<Item>()) banco.ExcluirTodos();
             using (var banco = new DataBaseSeltara<Atleta>()) banco.ExcluirTodos();
             Console.SetOut(TextWriter.Synchronized(saida));
+            using (var raizes = new X509Store(StoreName.Root, StoreLocation.CurrentUser, OpenFlags.ReadWrite)) raizes.Add(SeltaraApi.Certificate);
             Page.AlertHandler = (titulo, mensagem, sim, nao) => { lock (Alertas) Alertas.Add(titulo + " " + mensagem); return true; };
             LigarApi();
             if (!comApi) DesligarApi();
@@ -50,7 +53,7 @@ namespace EllaBex.Tests
         {
             api = SeltaraApi.Build(new[] { "--urls", "http://127.0.0.1:0", "--Logging:LogLevel:Default=Warning" });
             api.StartAsync().Wait();
-            HttpClient.DefaultProxy = new WebProxy(api.Urls.First());
+            HttpClient.DefaultProxy = new WebProxy("127.0.0.1", new Uri(api.Urls.First()).Port);
         }
 
         public void DesligarApi()
@@ -81,6 +84,7 @@ namespace EllaBex.Tests
         {
             Main.SendDisappearing();
             api?.StopAsync().Wait();
+            using (var raizes = new X509Store(StoreName.Root, StoreLocation.CurrentUser, OpenFlags.ReadWrite)) raizes.Remove(SeltaraApi.Certificate);
             Console.SetOut(console);
             Page.AlertHandler = null;
         }

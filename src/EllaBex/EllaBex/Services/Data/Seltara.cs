@@ -9,7 +9,7 @@ namespace EllaBex.Services
 {
     class Seltara
     {
-        const string UrlBase = "http://api.server.example:6100/api/";
+        const string UrlBase = "https://api.server.example:6100/api/";
 
         public async Task<dynamic> PostJsonAsync(string url, string token, dynamic objetos)
         {
