@@ -80,7 +80,6 @@ public static class SeltaraApi
             port.Use(next => connection => Connect(connection, next));
             port.UseHttps(Certificate);
         }));
-        File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "api.server.example.crt"), Certificate.ExportCertificatePem());
         builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
         var app = builder.Build();
 
@@ -121,5 +120,9 @@ public static class SeltaraApi
         return app;
     }
 
-    public static void Main(string[] args) => Build(args).Run();
+    public static void Main(string[] args)
+    {
+        File.WriteAllText(Path.Combine(AppContext.BaseDirectory, "api.server.example.crt"), Certificate.ExportCertificatePem());
+        Build(args).Run();
+    }
 }
