@@ -58,16 +58,16 @@ namespace EllaBex.ViewModels
             }
         }
 
-        public string tamanhosCamisetasSelected;
+        public string tamanhoCamisetaSelected;
         public string TamanhoCamisetaSelected 
         {
             get
             {
-                return tamanhosCamisetasSelected;
+                return tamanhoCamisetaSelected;
             }
             set
             {
-                SetProperty(ref tamanhosCamisetasSelected, value);
+                SetProperty(ref tamanhoCamisetaSelected, value);
                 ((Command)ConfirmarAtleta).ChangeCanExecute();
             }
         }
