@@ -36,7 +36,7 @@ namespace EllaBex.Views
                 }
 			
                 await Navigation.PushAsync(new NewItemPage());
-            }, null);
+            });
         }
 
         protected override void OnDisappearing()
